@@ -1,0 +1,9 @@
+namespace Render.Scenes.Lifecycle.States
+{
+    /// <summary>
+    /// Empty subclass; behaves exactly like SceneState.
+    /// </summary>
+    public class DestroyedState : SceneState
+    {
+    }
+}
