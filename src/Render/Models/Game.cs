@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using System.Linq;
+using Render.Components;
 
 namespace Render.Models {
   public class Game {
@@ -27,7 +28,7 @@ namespace Render.Models {
     {
       //game 就是Save_Draft.json的数据
       this.rawGameJson = gameJson;
-      this.gameJson = gameJson;
+      this.gameJson = FormatGameJson((JObject)gameJson.DeepClone());
       staticGameJson = this.gameJson;
     }
     //获得脚本界面数据 Save_Draft.json

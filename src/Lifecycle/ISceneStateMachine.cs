@@ -1,0 +1,7 @@
+namespace Render.Scenes.Lifecycle
+{
+    public interface ISceneStateMachine
+    {
+        void NextState(ISceneState state);
+    }
+}

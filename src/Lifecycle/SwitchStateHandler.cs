@@ -1,0 +1,4 @@
+namespace Render.Scenes.Lifecycle
+{
+    public delegate void SwitchStateHandler(ISceneState oldState, ISceneState newState);
+}
