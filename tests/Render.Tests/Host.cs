@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using Render.Models;
 using Render.Scenes.Jobs;
@@ -20,6 +21,13 @@ namespace Render.Tests
         public static StringWriter Output;
 
         public static string Log => File.ReadAllText(Path.Combine(Folder, "Player.log"));
+
+        static Host()
+        {
+            // The frames sleep on a pool thread here, unlike the Player's main thread; enough pool
+            // threads keep the delays' timers from waiting for one.
+            ThreadPool.SetMinThreads(16, 16);
+        }
 
         /// <summary>
         /// Plays game (JSON; single quotes do; plugins default to none) until its first scene is up.

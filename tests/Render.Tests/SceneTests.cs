@@ -111,11 +111,12 @@ namespace Render.Tests
                 scenes:[{uuid:'a',seq:0}]}");
             Host.Jobs("[{type:'plugin',action:'open',to:'m'}]");
             Assert.Equal("menu", Host.Text("mt"));
-            GameObject menu = GameObject.Find("m");
+            GeScene menu = GameObject.Find("m").GetComponent<GeScene>();
             Assert.Equal("m", EngineLoop.Roots.Single().transform.GetChild(1).gameObject.name);
             Host.Click("mc");
             Assert.Null(GameObject.Find("mt"));
-            Assert.True(menu == null);
+            Assert.True(menu.stopAllEvents);
+            Assert.True(menu.gameObject == null);
             Host.Jobs("[{type:'plugin',action:'open',to:'m',delay:300}]", 0);
             Assert.Null(GameObject.Find("mt"));
             EngineLoop.Run(600);
