@@ -52,6 +52,7 @@ namespace Render
         {
             JObject payload = JSON.JObjectGet(args, "payload");
             GeSceneConfig config = new GeSceneConfig(payload);
+            GeScene leaving = from;
             GeScene next;
             if ("init".Equals((string)args["action"]))
             {
@@ -72,11 +73,11 @@ namespace Render
                     plugins.Clear();
                 }
 
-                from = scene;
+                leaving = scene;
                 next = scene = Open(data, job, config, false);
             }
 
-            from.Leave();
+            leaving.Leave();
             foreach (JObject sound in JSON.JArrayGet(payload, "sounds"))
             {
                 next.AddGameObject((JObject)sound.DeepClone());
