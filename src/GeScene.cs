@@ -22,7 +22,8 @@ namespace Render.Scenes
         public AbstractBaseScene model;
         public string uuid;
         public GeSceneConfig config;
-        // "beforeMount" while mounting, "destroy" and "destroyed" while leaving.
+        // "beforeMount" while mounting, "createBind" until the mounted jobs, "destroy" and
+        // "destroyed" while leaving.
         public string _lifecycle = "";
         public JObject props = new JObject();
         // props translated, as the jobs and elements read them.
@@ -31,7 +32,6 @@ namespace Render.Scenes
         public bool stopAllEvents;
         public bool needRenderAll;
         public bool isCreatedBind;
-        private bool _mounted;
         private readonly SceneStateMachine _stateMachine = new SceneStateMachine();
 
         public string CurrentLifecycle => _lifecycle;
@@ -71,9 +71,9 @@ namespace Render.Scenes
                 RerenderAll();
             }
 
-            if (isCreatedBind && !_mounted)
+            if (isCreatedBind && "createBind".Equals(_lifecycle))
             {
-                _mounted = true;
+                _lifecycle = "mounted";
                 await GeJobFactory.RunJobsAsync(this, model.Mounted);
             }
         }
@@ -90,7 +90,7 @@ namespace Render.Scenes
                 Elements.AddElement(AddGameObject((JObject)element.DeepClone()));
             }
 
-            _lifecycle = "mounted";
+            _lifecycle = "createBind";
         }
 
         /// <summary>

@@ -34,8 +34,8 @@ namespace Render.Models {
     }
 
     static bool Compare (JToken condition, JObject props) {
-      string a = Text(JSON.Get(props, (string)condition["prop"]));
-      string b = Text(condition["value"]);
+      string a = TypeString.Text(JSON.Get(props, (string)condition["prop"]));
+      string b = TypeString.Text(condition["value"]);
       int order = double.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out double x) &&
                   double.TryParse(b, NumberStyles.Float, CultureInfo.InvariantCulture, out double y)
         ? x.CompareTo(y) : string.CompareOrdinal(a, b);
@@ -48,10 +48,6 @@ namespace Render.Models {
         case "<=": return order <= 0;
         default: return false;
       }
-    }
-
-    static string Text (JToken token) {
-      return token is JValue v ? System.Convert.ToString(v.Value, CultureInfo.InvariantCulture) : token?.ToString();
     }
   }
 }

@@ -14,10 +14,12 @@ namespace Render.Models {
       if (str.StartsWith("=")) {
         return Lookup(str.Substring(1), parameters, extra) ?? "";
       }
-      return Regex.Replace(str, @"\$\{([^}]*)\}", m => {
-        JToken value = Lookup(m.Groups[1].Value, parameters, extra);
-        return value is JValue v ? System.Convert.ToString(v.Value, CultureInfo.InvariantCulture) : value?.ToString() ?? "";
-      });
+      return Regex.Replace(str, @"\$\{([^}]*)\}", m => Text(Lookup(m.Groups[1].Value, parameters, extra)) ?? "");
+    }
+
+    // A value as text, numbers in the invariant culture; null stays null.
+    public static string Text (JToken token) {
+      return token is JValue v ? System.Convert.ToString(v.Value, CultureInfo.InvariantCulture) : token?.ToString();
     }
 
     static JToken Lookup (string path, JObject parameters, JObject extra) {
