@@ -265,10 +265,9 @@ public static class GeSceneHelper
             var k = item.Key;
             var v = item.Value;
             var defaultV = v["default"];
-            // A missing parameter falls back to the default; if both are absent value is null and
-            // the Type read fails.
+            // A missing parameter falls back to the default; if both are absent the prop is null.
             var value = (JToken) Get(parameters, k ?? "") ?? defaultV;
-            var valueType = value.Type;
+            var valueType = value?.Type;
             if (valueType.Equals(JTokenType.String))
             {
                 // String values may reference props already set earlier in this loop, so

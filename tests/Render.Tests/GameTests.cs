@@ -93,6 +93,8 @@ namespace Render.Tests
             Assert.Equal("salut", I18n.Trans("hi", own, "hi!"));
             Assert.Equal("coucou", I18n.Trans("text", own, "hi!"));
             Assert.Equal("hi!", I18n.Trans("title", own, "hi!"));
+            I18n.SetConfig(null);
+            Assert.Equal("coucou", I18n.Trans("text", own, "hi!"));
         }
 
         [Fact]
@@ -102,11 +104,12 @@ namespace Render.Tests
             I18n.SetLocale("fr");
             JObject props = new JObject();
             JObject translated = GeSceneHelper.SetProps(props,
-                JObject.Parse("{name:{default:'Ann'}, greet:{default:'Hi ${name}',t:[{lang:'fr',key:'default',value:'Salut'}]}}"),
+                JObject.Parse("{name:{default:'Ann'}, greet:{default:'Hi ${name}',t:[{lang:'fr',key:'default',value:'Salut'}]}, who:{}}"),
                 JObject.Parse("{name:'Bob',place:'sea'}"), JArray.Parse("[{lang:'fr',key:'params.place',value:'mer'}]"));
             Assert.Equal("Hi Bob", (string)props["greet"]);
             Assert.Equal("Salut", (string)translated["greet"]);
             Assert.Equal("mer", (string)translated["place"]);
+            Assert.Equal(JTokenType.Null, translated["who"].Type);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Render.Scenes;
 using UnityEngine;
 using Xunit;
@@ -29,13 +30,17 @@ namespace Render.Tests
         [Fact]
         public void Clicks_run_bound_jobs_and_rerender_the_scene()
         {
-            Host.Start(@"{scenes:[{uuid:'a',seq:0,elements:[{_cid:'b1',type:'btn'},{_cid:'b2',type:'btn'},{_cid:'t',type:'text',text:'${n}'}],
+            Host.Start(@"{scenes:[{uuid:'a',seq:0,elements:[{_cid:'b1',type:'btn'},{_cid:'b2',type:'btn'},{_cid:'b3',type:'btn'},{_cid:'t',type:'text',text:'${n}'}],
                 created_bind:[{type:'bind',event:'click',element:'b1',jobs:[{type:'prop',to:'n',from:{from:'one'}}]},
-                              {event:'click',element:'b2',jobs:[{type:'prop',to:'n',from:{from:'two'}}]}]}]}");
+                              {event:'click',element:'b2',jobs:[{type:'prop',to:'n',from:{from:'two'}}]},
+                              {type:'bind',event:'click',element:'b3',jobs:[{type:'db',from:{from:1}}]}]}]}");
             Host.Click("b1", 0);
             Assert.Equal("one", Host.Text("t"));
             Host.Click("b2", 0);
             Assert.Equal("two", Host.Text("t"));
+            // A job that fails is reported, not dropped.
+            Host.Click("b3");
+            Assert.Contains("Db.RunJob", Host.Log);
         }
 
         [Fact]
@@ -86,7 +91,9 @@ namespace Render.Tests
         [Fact]
         public void An_if_job_runs_then_when_and_and_or_hold_comparing_numbers_as_numbers()
         {
-            Host.Start("{scenes:[{uuid:'a',seq:0,props:{n:{default:10}}}]}");
+            Host.Start(@"{scenes:[{uuid:'a',seq:0,props:{n:{default:10}},
+                created_bind:[{type:'if',if:{},then:{jobs:[{type:'sceneTransition',effects:[{duration:20}]},{type:'db',from:{from:1}}]}}]}]}");
+            Assert.Contains("Db.RunJob", Host.Log);
             const string job = "{type:'if',if:{and:[{prop:'n',op:'>',value:9}],or:[{prop:'n',op:'==',value:1}{0}]}," +
                                "then:{jobs:[{type:'prop',to:'r',from:{from:'then'}}]},else:{jobs:[{type:'prop',to:'r',from:{from:'else'}}]}}";
             Host.Jobs("[" + job.Replace("{0}", ",{prop:'n',op:'!=',value:4}") + "]");
@@ -98,9 +105,14 @@ namespace Render.Tests
         [Fact]
         public void A_pack_job_runs_the_jobs_of_the_app_pack_with_that_key()
         {
-            Host.Start("{app:{packs:[{_cid:'p',jobs:[{type:'prop',to:'r',from:{from:'packed'}}]}]},scenes:[{uuid:'a',seq:0}]}");
+            Host.Start(@"{app:{packs:[{_cid:'p',jobs:[{type:'prop',to:'r',from:{from:'packed'}}]},
+                {_cid:'slow',jobs:[{type:'sceneTransition',effects:[{duration:300}]}]}]},scenes:[{uuid:'a',seq:0}]}");
             Host.Jobs("[{type:'pack',key:'p'}]");
             Assert.Equal("packed", (string)App.scene.props["r"]);
+            Host.Jobs("[{type:'pack',key:'slow'},{type:'prop',to:'after',from:{from:'yes'}}]", 0);
+            Assert.Null(App.scene.props["after"]);
+            EngineLoop.Run(600);
+            Assert.Equal("yes", (string)App.scene.props["after"]);
         }
 
         [Fact]
@@ -126,13 +138,16 @@ namespace Render.Tests
         [Fact]
         public void A_scene_transition_is_awaited_and_a_scene_being_left_is_recycled_after_it()
         {
-            Host.Start(@"{scenes:[{uuid:'a',seq:0,elements:[{_cid:'t',type:'text'}],
+            // A transition in created_bind does not block the frames that run its effects.
+            Assert.True(Task.Run(() => Host.Start(@"{scenes:[{uuid:'a',seq:0,elements:[{_cid:'t',type:'text'}],
+                created_bind:[{type:'sceneTransition',effects:[{target:'t',duration:100,style:{width:9}}]}],
                 mounted:[{type:'sceneTransition',effects:[{duration:300,style:{left:50}}]},{type:'prop',to:'after',from:{from:'yes'}}],
-                before_destroy:[{type:'sceneTransition',effects:[{target:'t',duration:300,style:{top:70}}]}]},{uuid:'b',seq:1}]}");
+                before_destroy:[{type:'sceneTransition',effects:[{target:'t',duration:300,style:{top:70}}]}]},{uuid:'b',seq:1}]}")).Wait(5000));
             GeScene a = App.scene;
             Assert.Null(a.props["after"]);
             EngineLoop.Run(800);
             Assert.Equal(50, Host.Position("t").x);
+            Assert.Equal(9, (int)a.Elements.GetElement("t").GetConfig()["style"]["width"]);
             Assert.Equal("yes", (string)a.props["after"]);
             Host.Jobs("[{type:'scene'}]", 0);
             Assert.Equal(0, Host.Position("t").y);

@@ -61,14 +61,16 @@ public class GeBindJob : GeJob
     private void BindClick(GeScene scene, Components.Component component, JArray jobs)
     {
         // The handler captures the jobs array at bind time.
-        component.Bind(_bindConfig.EventName, () =>
+        component.Bind(_bindConfig.EventName, async () =>
         {
             // The menu element keeps working after stopAllEvents is set, so the scene can still be
             // left.
             if (!_bindConfig.Element.Equals("scene_el_menu") && scene.stopAllEvents) return;
-            GeJobFactory.RunJobsAsync(scene, jobs);
+            Task run = GeJobFactory.RunJobsAsync(scene, jobs);
             // No re-render once events are stopped, since the scene may be closing.
             if (!scene.stopAllEvents) scene.RerenderAll();
+            // A failure of the jobs is raised on the main thread.
+            await run;
         });
     }
 }

@@ -11,13 +11,14 @@ using Models;
 // if.and[]/or[]:then{jobs}:else{jobs}
 public class GeIfJob : GeJob
 {
-    public override void Execute(GeScene scene)
+    public override async void Execute(GeScene scene)
     {
         // The job is wrapped in an array so the shared if evaluator can return the jobs of the
         // matching branch; null means none.
         var ifJobs = Scene.RunIfJobs(new JArray(jsonConfig), scene.GetProps()) ?? new JArray();
-        // Execute starts the branch without waiting; ExecuteAsync below awaits it.
-        if (ifJobs.Count > 0) GeJobFactory.RunJobsAsync(scene, ifJobs);
+        // Execute returns to its caller at the branch's first wait, and a failure of the branch is
+        // raised on the main thread; ExecuteAsync below awaits it.
+        if (ifJobs.Count > 0) await GeJobFactory.RunJobsAsync(scene, ifJobs);
     }
 
     public override async Task ExecuteAsync(GeScene scene)

@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using Render.Utils;
 using System;
+using System.Threading.Tasks;
 using UnityEngine.UI;
 
 namespace Render.Scenes.Jobs.PackJob;
@@ -9,7 +10,13 @@ using Models;
 
 public class GePackJob : GeJob
 {
-    public override void Execute(GeScene scene)
+    // A failure of the pack's jobs is raised on the main thread.
+    public override async void Execute(GeScene scene)
+    {
+        await ExecuteAsync(scene);
+    }
+
+    public override async Task ExecuteAsync(GeScene scene)
     {
         var key = (string) jsonConfig.GetValue("key");
         // A missing or empty key is a no-op.
@@ -29,7 +36,7 @@ public class GePackJob : GeJob
         
         if(pack == null) return;
         
-        // The pack's jobs start without being awaited.
-        GeJobFactory.RunJobsAsync(scene, JSON.JArrayGet(pack, "jobs"));
+        // The pack's jobs are awaited, so the jobs after the pack wait for them.
+        await GeJobFactory.RunJobsAsync(scene, JSON.JArrayGet(pack, "jobs"));
     }
 }

@@ -9,9 +9,11 @@ namespace Render.Scenes.Jobs.SceneTransitionJob;
 
 public class GeSceneTransitionJob : GeJob
 {
-    public override void Execute(GeScene scene)
+    // Not waited for: the effects resume on the main thread, which must not block on them; a
+    // failure is raised there.
+    public override async void Execute(GeScene scene)
     {
-        this.ExecuteAsync(scene).ConfigureAwait(false).GetAwaiter().GetResult();
+        await this.ExecuteAsync(scene);
     }
 
     public override async Task ExecuteAsync(GeScene scene)

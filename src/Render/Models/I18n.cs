@@ -20,8 +20,8 @@ namespace Render.Models {
       }
       localConfig = localConfig ?? new Newtonsoft.Json.Linq.JArray();
       string value = "";
-      // Any failure reading the server config, such as config never set, returns the fallback
-      // without trying the local config.
+      // A failure reading the server config, such as config never set, leaves the local config
+      // to try.
       try {
         // find value from server config
         foreach (Newtonsoft.Json.Linq.JObject item in config) {
@@ -33,7 +33,6 @@ namespace Render.Models {
           }
         }
       }catch {
-        return defaultValue;
       }
       // The local config is used only when the server config gives no non-empty value.
       if (string.IsNullOrEmpty(value)) {
