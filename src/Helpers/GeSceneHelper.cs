@@ -62,11 +62,11 @@ public static class GeSceneHelper
     public static void FormatGameObjData(JObject gameObjConfig, JObject parameters)
     {
         // Percent sizes are resolved against the app size, defaulting to 1920x1080.
-        var W = App.options.ContainsKey("width") ? (float) FloatGet(App.options, "width") : 1920f;
-        var H = App.options.ContainsKey("height") ? (float) FloatGet(App.options, "height") : 1080f;
+        var W = App.options.ContainsKey("width") ? FloatGet(App.options, "width") : 1920f;
+        var H = App.options.ContainsKey("height") ? FloatGet(App.options, "height") : 1080f;
         var style = JObjectGet(gameObjConfig, "style");
         if(gameObjConfig.ContainsKey("url")) {
-            gameObjConfig["url"] = (JToken) TypeString.Stringlize(gameObjConfig["url"].ToString(), parameters);
+            gameObjConfig["url"] = TypeString.Stringlize(gameObjConfig["url"].ToString(), parameters);
         }
         // Iterates a clone because style entries are rewritten inside the loop.
         var styles = (JObject) style.DeepClone();
@@ -172,8 +172,8 @@ public static class GeSceneHelper
             {
                 var elementMerge = JObjectGet(raw, "");
                 var elementPatch = TranslateElement((JObject) JObjectGet(job, "payload").DeepClone());
-                Utils.JSON.Merge(elementMerge, elementPatch);
-                rawElements[index] = (JToken) elementMerge;
+                Merge(elementMerge, elementPatch);
+                rawElements[index] = elementMerge;
                 return;
             }
 
@@ -182,7 +182,7 @@ public static class GeSceneHelper
             if (isActive)
             {
                 var payload = (JObject) raw.DeepClone();
-                payload["isActive"] = (JToken) isActive;
+                payload["isActive"] = isActive;
                 component = addGameObject(payload);
                 elements.AddElement(component);
             }
@@ -197,7 +197,7 @@ public static class GeSceneHelper
         // The payload is cloned so formatting and translation do not alter the job config reused
         // on later runs.
         var payload2 = (JObject) JObjectGet(job, "payload").DeepClone();
-        payload2["_cid"] = (JToken) element;
+        payload2["_cid"] = element;
         FormatGameObjData(payload2, propsT);
         TranslateElement(payload2);
         component.PatchConfig(payload2);
@@ -266,13 +266,13 @@ public static class GeSceneHelper
             var v = item.Value;
             var defaultV = v["default"];
             // A missing parameter falls back to the default; if both are absent the prop is null.
-            var value = (JToken) Get(parameters, k ?? "") ?? defaultV;
+            var value = Get(parameters, k ?? "") ?? defaultV;
             var valueType = value?.Type;
             if (valueType.Equals(JTokenType.String))
             {
                 // String values may reference props already set earlier in this loop, so
                 // propsConfig order matters.
-                value = (JToken) TypeString.Stringlize((string)value, props);
+                value = TypeString.Stringlize((string)value, props);
             }
 
             props[k] = value;
@@ -297,11 +297,11 @@ public static class GeSceneHelper
                     if (!string.IsNullOrEmpty(rvk))
                     {
                         val = Get(g, ik + "." + rvk);
-                        Set(g, ik + "." + rvk, (JToken) I18n.Trans(key, tCollection, (string) val));
+                        Set(g, ik + "." + rvk, I18n.Trans(key, tCollection, (string) val));
                     }
                     else
                     {
-                        g[ik] = (JToken) I18n.Trans(key, tCollection, (string) val);
+                        g[ik] = I18n.Trans(key, tCollection, (string) val);
                     }
                 }
             }
@@ -315,7 +315,7 @@ public static class GeSceneHelper
             if (!string.IsNullOrEmpty(rvk))
             {
                 var val = (string) Get(g, rvk);
-                Set(g, rvk, (JToken) I18n.Trans(key, tConfig, val));
+                Set(g, rvk, I18n.Trans(key, tConfig, val));
             }
         }
 
@@ -330,13 +330,13 @@ public static class GeSceneHelper
             // The url is first translated as its own key, then by the element's t entries with
             // that as fallback.
             key = I18n.Trans(key, new JArray(), key);
-            obj["url"] = (JToken) I18n.Trans("url", JArrayGet(obj, "t"), key);
+            obj["url"] = I18n.Trans("url", JArrayGet(obj, "t"), key);
             obj["texture"] = obj["url"];
         }
 
         if (obj.ContainsKey("text"))
         {
-            obj["text"] = (JToken) I18n.Trans("text", JArrayGet(obj, "t"), obj.GetValue("text")?.ToString());
+            obj["text"] = I18n.Trans("text", JArrayGet(obj, "t"), obj.GetValue("text")?.ToString());
         }
 
         return obj;

@@ -13,7 +13,7 @@ public class GeAudioJob : GeJob
     {
         GeSceneHelper.RunAudioJob(scene, new JObject
         {
-            ["job"] = (JToken) jsonConfig
+            ["job"] = jsonConfig
         });
     }
 }

@@ -14,9 +14,9 @@ public class GeElementJob : GeJob
         // instead of touching a live element.
         GeSceneHelper.RunElementJob(scene, new JObject
         {
-            ["props"] = (JToken) scene.GetProps(),
-            ["lifecycle"] = (JToken) scene.CurrentLifecycle,
-            ["job"] = (JToken) jsonConfig
+            ["props"] = scene.GetProps(),
+            ["lifecycle"] = scene.CurrentLifecycle,
+            ["job"] = jsonConfig
         }, scene.AddGameObject, scene.Elements, scene.modelElements);
         scene.needRenderAll = true;
     }

@@ -14,7 +14,7 @@ public class GePropJob : GeJob
         // the whole scene is flagged for re-render.
         var from = JSON.Get(jsonConfig, "from.from")?.ToString() ?? "";
         var to = jsonConfig.GetValue("to")?.ToString() ?? "";
-        scene.propsT[to] = scene.props[to] = (JToken) TypeString.Stringlize(from, scene.GetProps());
+        scene.propsT[to] = scene.props[to] = TypeString.Stringlize(from, scene.GetProps());
         scene.needRenderAll = true;
     }
 }

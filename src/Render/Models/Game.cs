@@ -225,7 +225,7 @@ namespace Render.Models {
       int index = 0;
       var newArray = new JArray();
       foreach (JObject source in srcArray) {
-        var clone = ((JObject)source).DeepClone(); //clone
+        var clone = source.DeepClone(); //clone
         if (clone["classes"] == null) {
           clone["classes"] = new JArray();
         }
