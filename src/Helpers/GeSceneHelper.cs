@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using static Render.Utils.JSON;
-using static Render.Utils.TypeCast;
 
 namespace Render.Scenes.Helpers;
 
@@ -26,7 +25,7 @@ public static class GeSceneHelper
         // Absent isActive means active; an explicit false creates nothing and returns null.
         var isActive = !config.ContainsKey("isActive") || BoolGet(config, "isActive");
         Component gameObject = null;
-        if (!isActive) return gameObject;
+        if (!isActive) return null;
         switch (type)
         {
             case "bg":

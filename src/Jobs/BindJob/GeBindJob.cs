@@ -9,7 +9,6 @@ public class GeBindJob : GeJob
 {
     // bind to element event (click), handle sub jobs
     private GeBindJobConfig _bindConfig;
-    private IJob[] _innerJobs;
 
     /// <summary>
     /// The bind config is parsed once here, so Execute relies on SetConfig having been called

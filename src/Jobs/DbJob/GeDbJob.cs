@@ -4,7 +4,6 @@ namespace Render.Scenes.Jobs.DbJob;
 
 using Models;
 using static Utils.JSON;
-using static Utils.TypeCast;
 
 public class GeDbJob : GeJob
 {

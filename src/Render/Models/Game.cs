@@ -222,7 +222,6 @@ namespace Render.Models {
     }
     JObject SetTheme (JObject theme, JObject scene) {
       JArray srcArray = (JArray)scene.GetValue("elements");
-      int index = 0;
       var newArray = new JArray();
       foreach (JObject source in srcArray) {
         var clone = source.DeepClone(); //clone
@@ -254,7 +253,6 @@ namespace Render.Models {
             clone["style"]["zIndex"] = -999999;
         }
         newArray.Add(clone);
-        index++;
       }
       
       scene["elements"] = newArray;
@@ -274,7 +272,6 @@ namespace Render.Models {
       foreach(JObject scene in gameJson["scenes"]) {
         JObject newData = NomalizedSceneData(scene);
         string sceneType = (string)newData["type"];
-        newData["parent_uuid"] = newData["parent_uuid"];
         // Folder and if scenes are only containers, so they skip template, theme and lifecycle
         // filtering.
         if ("folder".Equals(sceneType) || "if".Equals(sceneType)) {
