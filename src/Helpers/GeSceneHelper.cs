@@ -195,11 +195,11 @@ public static class GeSceneHelper
 
         // The payload is cloned so formatting and translation do not alter the job config reused
         // on later runs.
-        var payload2 = (JObject) JObjectGet(job, "payload").DeepClone();
-        payload2["_cid"] = element;
-        FormatGameObjData(payload2, propsT);
-        TranslateElement(payload2);
-        component.PatchConfig(payload2);
+        var patch = (JObject) JObjectGet(job, "payload").DeepClone();
+        patch["_cid"] = element;
+        FormatGameObjData(patch, propsT);
+        TranslateElement(patch);
+        component.PatchConfig(patch);
 
         // Playback actions invoke the component and skip render and effects.
         if (action.Equals("play") || action.Equals("pause") || action.Equals("resume") || action.Equals("stop"))
@@ -277,7 +277,7 @@ public static class GeSceneHelper
             props[k] = value;
         }
 
-        var g = (JObject) props.DeepClone();
+        var translatedProps = (JObject) props.DeepClone();
         foreach (var item in propsConfig)
         {
             var v = item.Value;
@@ -285,22 +285,22 @@ public static class GeSceneHelper
             if (tCollection.Count > 0)
             {
                 var vType = (string) v["type"];
-                var ik = item.Key;
+                var propKey = item.Key;
                 foreach (JObject r in tCollection)
                 {
                     var key = (string) r.GetValue("key");
                     // Keys like "default.title" target the title subpath; a bare "default"
                     // translates the whole prop.
-                    var rvk = Regex.Replace(key, @"^default\.?", "");
-                    var val = g[ik];
-                    if (!string.IsNullOrEmpty(rvk))
+                    var subPath = Regex.Replace(key, @"^default\.?", "");
+                    var val = translatedProps[propKey];
+                    if (!string.IsNullOrEmpty(subPath))
                     {
-                        val = Get(g, ik + "." + rvk);
-                        Set(g, ik + "." + rvk, I18n.Trans(key, tCollection, (string) val));
+                        val = Get(translatedProps, propKey + "." + subPath);
+                        Set(translatedProps, propKey + "." + subPath, I18n.Trans(key, tCollection, (string) val));
                     }
                     else
                     {
-                        g[ik] = I18n.Trans(key, tCollection, (string) val);
+                        translatedProps[propKey] = I18n.Trans(key, tCollection, (string) val);
                     }
                 }
             }
@@ -310,15 +310,15 @@ public static class GeSceneHelper
         {
             var key = (string) ((JObject) jt).GetValue("key");
             // Keys "params.x" translate the x entry of the result; a bare "params" is skipped.
-            var rvk = Regex.Replace(key, @"^params\.?", "");
-            if (!string.IsNullOrEmpty(rvk))
+            var subPath = Regex.Replace(key, @"^params\.?", "");
+            if (!string.IsNullOrEmpty(subPath))
             {
-                var val = (string) Get(g, rvk);
-                Set(g, rvk, I18n.Trans(key, tConfig, val));
+                var val = (string) Get(translatedProps, subPath);
+                Set(translatedProps, subPath, I18n.Trans(key, tConfig, val));
             }
         }
 
-        return g;
+        return translatedProps;
     }
 
     public static JObject TranslateElement(JObject obj)

@@ -13,8 +13,8 @@ namespace Render.Scenes.Lifecycle.States
         public override async void Invoke(GeScene scene)
         {
             // Props must be set before the watch and the jobs, which may read them.
-            JArray jobs = JSON.JArrayGet(scene.model.Job, "t");
-            scene.SetProps(scene.model.Props, scene.model.Parameters, jobs);
+            JArray tConfig = JSON.JArrayGet(scene.model.Job, "t");
+            scene.SetProps(scene.model.Props, scene.model.Parameters, tConfig);
 
             scene.SetWatch();
             CreateJobs(scene.model.BeforeMount);

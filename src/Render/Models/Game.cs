@@ -40,7 +40,7 @@ namespace Render.Models {
     }
 
     //参数存在的话放进参数对象 
-    JObject NomalizedSceneData (JObject scene) {
+    JObject NormalizedSceneData (JObject scene) {
       var r = new JObject {
         ["parent_uuid"] = null,
         ["parent_type"] = null,
@@ -152,7 +152,7 @@ namespace Render.Models {
 
       // merge
       JArray newItems = new JArray();
-      JArray overideItems = new JArray();
+      JArray overriddenItems = new JArray();
       foreach (JToken addItem in value) {
         JToken item = addItem.DeepClone();
         var target = Render.Utils.JSON.Find(dst, new JObject(){
@@ -163,7 +163,7 @@ namespace Render.Models {
           // fields, and is then removed from the scene list below so it appears only once, in the
           // template's position.
           Render.Utils.JSON.Merge((JObject)item, target);
-          overideItems.Add(target);
+          overriddenItems.Add(target);
         }
         Render.Utils.JSON.Merge((JObject)item, alwaysMergeObj);
         newItems.Add(item);
@@ -174,7 +174,7 @@ namespace Render.Models {
 
       // 清除覆蓋的元件
       foreach(var item in dst.ToList()) {
-        if (Render.Utils.JSON.Find(overideItems, new JObject(){
+        if (Render.Utils.JSON.Find(overriddenItems, new JObject(){
           [pk] = item[pk],
         }) != null) {
           dst.Remove(item);
@@ -264,13 +264,13 @@ namespace Render.Models {
       JArray scenes = new JArray();
       foreach(JObject scene in gameJson["plugins"]) {
         if (scene["id"] != null) {
-          JObject newData = NomalizedSceneData(scene);
+          JObject newData = NormalizedSceneData(scene);
           newData = (JObject)SetTemplateAndTheme(gameJson, newData);
           plugins.Add(newData);
         }
       }
       foreach(JObject scene in gameJson["scenes"]) {
-        JObject newData = NomalizedSceneData(scene);
+        JObject newData = NormalizedSceneData(scene);
         string sceneType = (string)newData["type"];
         // Folder and if scenes are only containers, so they skip template, theme and lifecycle
         // filtering.
@@ -281,12 +281,12 @@ namespace Render.Models {
         newData = (JObject)SetTemplateAndTheme(gameJson, newData);
         // 如果生命週期效果設置了renderOnSceneType，則必須要符合類型要求才可以被渲染
         foreach(string name in lifecycle) {
-          JArray jobj = (JArray)newData.GetValue(name);
-          if (jobj == null) {
-            jobj = new JArray();
+          JArray lifecycleJobs = (JArray)newData.GetValue(name);
+          if (lifecycleJobs == null) {
+            lifecycleJobs = new JArray();
           }
           JArray useArr = new JArray();
-          foreach(JObject el in jobj) {
+          foreach(JObject el in lifecycleJobs) {
             if (!el.ContainsKey("renderOnSceneType")) {
               useArr.Add(el);
             } else {
