@@ -284,7 +284,6 @@ public static class GeSceneHelper
             var tCollection = v["t"]?.ToObject<JArray>() ?? new JArray();
             if (tCollection.Count > 0)
             {
-                var vType = (string) v["type"];
                 var propKey = item.Key;
                 foreach (JObject r in tCollection)
                 {
