@@ -14,7 +14,7 @@ namespace Render.Scenes.Jobs.SysJob.Subjobs
             JObject jArgs = GetArgs(scene, this.jsonConfig);
             Db.Set("sys.env.cg.1", JSON.IntGet(jArgs, "open"));
 
-            // Vowatch
+            // Notify the watchers
             JObject watchJson = new JObject()
             {
                 ["to"] = "sys.env.cg.1"

@@ -22,7 +22,7 @@ namespace Render.Scenes.Jobs.SysJob.Subjobs
                 },
             });
 
-            // Vowatch
+            // Notify the watchers
             JObject watchJson = new JObject()
             {
                 ["to"] = "sys.env.language.1"

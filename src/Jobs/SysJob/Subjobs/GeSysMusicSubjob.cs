@@ -18,7 +18,7 @@ namespace Render.Scenes.Jobs.SysJob.Subjobs
             float volume = jArgs.ContainsKey("volume") ? JSON.FloatGet(jArgs, "volume") : 0.6f;
             Db.Set("sys.env." + sysName + ".1", volume);
 
-            // Vowatch
+            // Notify the watchers
             JObject watchJson = new JObject()
             {
                 ["to"] = "sys.env." + sysName + ".1"

@@ -26,7 +26,7 @@ namespace Render.Scenes.Jobs.SysJob.Subjobs
                 Db.Set("sys.env.resolutionHeight.1", height);
             }
 
-            // Vowatch
+            // Notify the watchers
             JObject watchJson = new JObject()
             {
                 ["to"] = "sys.env.resolutionType.1"
